@@ -192,7 +192,7 @@ public static class Game
             var states = Enum.GetNames(typeof(PlotState)).Select(s => Obj(s, plot.transform)).ToArray();
             Add<PlotTrigger>(plot, "stateGameObjects", states, "selectionGo", selection, "waitDuration", 10f);
             var games = new NativeSerializableDictionary.SerializableDictionary<VegetableType, List<MGData>> { [VegetableType.Carrot] = new List<MGData> { Geyser } };
-            Add<PlotMG>(plot, "PlayerManager", PlayerInfo, "VegetableManager", Vegetables, "miniGames", games, "MGStartEvent", AllMiniGameReady, "MGEndEvent", MinigameEnd);
+            Host.Set(plot.GetComponent<PlotMG>(), "PlayerManager", PlayerInfo, "VegetableManager", Vegetables, "miniGames", games, "MGStartEvent", AllMiniGameReady, "MGEndEvent", MinigameEnd);
         }
         var stand = Obj("SellStand", null, 0, 0, -3);
         stand.layer = LayerMask.NameToLayer(ActionTrigger);

@@ -10,5 +10,7 @@ public static class Program
         string line;
         while (!Host.QuitCalled && (line = Console.ReadLine()) != null)
             Game.Command(line.Trim());
+        if (Host.QuitCalled)
+            Console.WriteLine("Application.Quit");
     }
 }

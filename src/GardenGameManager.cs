@@ -43,10 +43,20 @@ public class GardenGameManager : MonoBehaviour
     {
         _transition = FindObjectOfType<Transition>();
 
-        GameStartEvent.Event += _ => StartGame();
-        GameEndEvent.Event += _ => EndGame();
+        GameStartEvent.Event += StartGame;
+        GameEndEvent.Event += EndGame;
         AllMiniGameReadyEvent.Event += StartMiniGame;
         MinigameEndEvent.Event += EndMiniGame;
+    }
+
+    // The events are assets that outlive the scene, so a reloaded garden must not leave this
+    // destroyed manager listening.
+    void OnDestroy()
+    {
+        GameStartEvent.Event -= StartGame;
+        GameEndEvent.Event -= EndGame;
+        AllMiniGameReadyEvent.Event -= StartMiniGame;
+        MinigameEndEvent.Event -= EndMiniGame;
     }
 
     void Start()
@@ -63,7 +73,7 @@ public class GardenGameManager : MonoBehaviour
     }
 
     #endregion
-    void StartGame()
+    void StartGame(HyperPayload payload)
     {
         Status = GameStatus.GARDENING;
     }
@@ -137,7 +147,7 @@ public class GardenGameManager : MonoBehaviour
         }
     }
 
-    private void EndGame()
+    private void EndGame(HyperPayload payload)
     {
         Status = GameStatus.RESULTS;
 

@@ -87,8 +87,18 @@ namespace DG.Tweening
             foreach (Tween t in active.ToArray())
             {
                 if (!t.top) continue;
-                if (t.Dead) { t.killed = true; Remove(t); }
-                else if (t.AdvanceTo(t.time + deltaTime) && t.top) { Remove(t); t.Complete(); }
+                // Safe mode: a dead target or a failing callback kills the tween with a warning.
+                try
+                {
+                    if (t.Dead) { t.killed = true; Remove(t); }
+                    else if (t.AdvanceTo(t.time + deltaTime) && t.top) { Remove(t); t.Complete(); }
+                }
+                catch (MissingReferenceException e)
+                {
+                    Debug.Log("DOTween safe mode killed a tween: " + e.Message);
+                    t.killed = true;
+                    Remove(t);
+                }
             }
         }
 
