@@ -80,9 +80,6 @@ public static class Game
 
     static T Add<T>(GameObject g, params object[] fields) where T : Component => Host.Set(g.AddComponent<T>(), fields);
 
-    static T GetComponentInChildren<T>(this GameObject g) where T : class =>
-        g.GetComponent<T>() ?? Enumerable.Range(0, g.transform.childCount).Select(i => g.transform.GetChild(i).gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
-
     static TMP_Text Text(string name, Transform parent, string text, float y = 0) =>
         Add<TMP_Text>(Obj(name, parent, 0, y, 0, typeof(RectTransform)), "text", text);
 
@@ -165,7 +162,7 @@ public static class Game
     static Transform[] Spawns(Transform parent, params float[] xz) =>
         Enumerable.Range(0, xz.Length / 2).Select(i => Obj("Spawn" + i, parent, xz[2 * i], 0, xz[2 * i + 1]).transform).ToArray();
 
-    static void GardenScene()
+    public static void GardenScene()
     {
         Common();
         var camera = Obj("Main Camera", null, 0, 10, -10);

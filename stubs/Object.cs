@@ -91,6 +91,12 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
+        public T GetComponentInChildren<T>()
+        {
+            var c = GetComponent<T>();
+            return c != null ? c : tf.children.Select(t => t.go.GetComponentInChildren<T>()).FirstOrDefault(x => x != null);
+        }
+
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -113,6 +119,7 @@ namespace UnityEngine
         public GameObject gameObject { get { Host.Check(this); return go; } }
         public Transform transform => gameObject.tf;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
+        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             gameObject.SendMessage(methodName, value, options);
