@@ -23,10 +23,7 @@ public class PlayerChallenge : MonoBehaviour
         hub = GetComponent<PlayerHub>();
 
         // No prompt before a challenge.
-        if (ButtonMashUI != null)
-        {
-            ButtonMashUI.Hide();
-        }
+        ButtonMashUI.Hide();
     }
 
     internal void RequestChallenge(GardenAction action, PlotTrigger plot)
@@ -39,10 +36,7 @@ public class PlayerChallenge : MonoBehaviour
         isChallenge = true;
         presses = 0;
         animationId = hub.PlayerAnimation.RequestAnimation(action, this);
-        if (ButtonMashUI != null)
-        {
-            ButtonMashUI.Show();
-        }
+        ButtonMashUI.Show();
 
         hub.InteractEvent += OnMash;
     }
@@ -57,10 +51,7 @@ public class PlayerChallenge : MonoBehaviour
 
         hub.InteractEvent -= OnMash;
         hub.PlayerAnimation.StopAnimation(animationId);
-        if (ButtonMashUI != null)
-        {
-            ButtonMashUI.Hide();
-        }
+        ButtonMashUI.Hide();
 
         // Cleared only now: handlers subscribed earlier (PlayerPickup.UnPickup) have already
         // seen this last press as part of the challenge.

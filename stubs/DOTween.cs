@@ -6,7 +6,7 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Linear, OutBack, OutSine, InOutSine }
+    public enum Ease { OutBack, OutSine }
     public enum RotateMode { Fast, FastBeyond360 }
 
     public class Tween

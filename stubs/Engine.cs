@@ -79,7 +79,7 @@ namespace UnityEngine
     public static class Physics
     {
         static IEnumerable<(Collider collider, Vector3 local)> Points(Vector3 center, Quaternion orientation, int layerMask) =>
-            Host.Find<Collider>(true)
+            Host.Live<Collider>(true)
                 .Where(c => c.enabled && (layerMask & 1 << c.go.layer) != 0 && c.GetComponent<Rigidbody>()?.detectCollisions != false)
                 .Select(c => (c, Quaternion.Inverse(orientation) * (c.go.tf.position - center)));
 
@@ -120,7 +120,7 @@ namespace UnityEngine
         public RenderTexture targetTexture;
 
         /// <summary> The enabled camera tagged MainCamera. </summary>
-        public static Camera main => Host.Find<Camera>(false).FirstOrDefault(c => c.enabled && c.go.tag == "MainCamera");
+        public static Camera main => Host.Live<Camera>(false).FirstOrDefault(c => c.enabled && c.go.tag == "MainCamera");
     }
 
     public class RenderTexture : Object { }

@@ -168,8 +168,6 @@ namespace UnityEngine
                             yield return t;
         }
 
-        internal static IEnumerable<T> Find<T>(bool withDoomed) => Live<T>(withDoomed);
-
         internal static void Queue(string scene, int mode) => pending.Add((scene, mode));
 
         /// <summary> mode 0: single, 1: additive, 2: unload. </summary>

@@ -11,7 +11,6 @@ namespace UnityEngine.InputSystem
     {
         public string name;
         public InputDevice(string name) { this.name = name; }
-        public override string ToString() => name;
     }
 
     public class InputValue
@@ -129,7 +128,6 @@ namespace UnityEngine.InputSystem.Utilities
     {
         readonly T[] items;
         public ReadOnlyArray(T[] items) { this.items = items; }
-        public int Count => items.Length;
         public T this[int index] => items[index];
         public T[] ToArray() => (T[])items.Clone();
     }

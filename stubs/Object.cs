@@ -23,8 +23,8 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => Host.Clone(original);
         public static void Destroy(Object obj) => Host.Destroy(obj);
         public static void DontDestroyOnLoad(Object target) => Host.Keep(target);
-        public static T FindObjectOfType<T>() where T : Object => Host.Find<T>(true).FirstOrDefault();
-        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Host.Find<T>(true).ToArray();
+        public static T FindObjectOfType<T>() where T : Object => Host.Live<T>(true).FirstOrDefault();
+        public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Host.Live<T>(true).ToArray();
 
         public override string ToString() => name;
     }
