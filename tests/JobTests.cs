@@ -58,9 +58,13 @@ public class JobTests : Play
         Assert.Equal("A", label.text);
         Assert.False(players[0].IsReady);
 
-        Do("0 interact; 0 pause; wait 1");
+        Do("0 hyper; wait 0.1");
+        Assert.Empty(Object.FindObjectsByType<PlayerLobbyController>(FindObjectsSortMode.None));
+        Assert.Single(Log.ToString().Split("Everyone is ready").Skip(1));
+
+        Do("join; wait 0.02; 2 interact; 2 pause; wait 1");
         Assert.Equal("GardenScene", Scene);
-        Assert.Equal(Game.Gamepads[0], Assert.Single(Game.PlayerInfo.Players).GetDevices().Single());
+        Assert.Equal(Game.Gamepads[2], Assert.Single(Game.PlayerInfo.Players).GetDevices().Single());
     }
 
     [Fact]
