@@ -275,7 +275,7 @@ public static class Game
             return;
         var p = t.position;
         var line = indent + t.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##}, {2:0.##})", p.x, p.y, p.z);
-        if (t.TryGetComponent(out TMP_Text text))
+        if (t.TryGetComponent(out TMP_Text text) && text.color.a > 0)
             line += " \"" + text.text + "\"";
         if (t.TryGetComponent(out Image image))
             line += " " + image.color;
