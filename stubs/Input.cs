@@ -52,7 +52,6 @@ namespace UnityEngine.InputSystem
                 return;
             index = nextIndex;
             paired = nextDevices;
-            nextDevices = null;
         }
 
         private void OnEnable()
