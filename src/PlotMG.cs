@@ -124,7 +124,8 @@ public class PlotMG : MonoBehaviour
     }
     private void FreeControls(PlayerHub player)
     {
-        player.OverrideInteract = false;
+        // A player still holding an item keeps the interact button for dropping it.
+        player.OverrideInteract = player.PlayerPickup.currentPickup != null;
         player.OverrideHyper = false;
         player.PlayerMovement.enabled = true;
     }

@@ -195,6 +195,9 @@ public class JobTests : Play
         Assert.True(Hub(0).MoveEnabled);
         Assert.Equal("Hyper Carrot(Clone)", Hub(0).PlayerPickup.currentPickup.name);
         Assert.Equal(PlotState.Plow, Plot1);
+        Log.GetStringBuilder().Clear();
+        Do("0 interact; wait 0.1");
+        Assert.DoesNotContain("SFX plays Pickup", Log.ToString());
     }
 
     [Fact]

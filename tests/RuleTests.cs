@@ -33,6 +33,7 @@ public class RuleTests : Play
         ToGarden(2);
         var plot = Find<PlotMG>("Plot1");
         Find<PlotTrigger>("Plot1").plotData.state = PlotState.Ready;
+        Hub(0).PlayerPickup.PickUp(Find<PickUp>("Seed"));
         plot.Join(Hub(0));
         plot.Join(Hub(0));
         Do("wait 0.1");
@@ -40,6 +41,8 @@ public class RuleTests : Play
         Assert.DoesNotContain("GeyserBromantikScene", Host.Scenes);
         Do("0 hyper; wait 0.1");
         Assert.True(Hub(0).PlayerMovement.enabled);
+        Do("0 interact; wait 0.1");
+        Near(new Vector3(-2, 0, 1.5f), Find<PickUp>("Shovel").transform.position);
 
         plot.Join(Hub(1));
         plot.Join(Hub(0));
