@@ -81,6 +81,13 @@ namespace Minigames
             MiniGameStartEvent.Event += InitMiniGame;
         }
 
+        // The event is an asset that outlives the scene, so a destroyed manager must not stay
+        // listening.
+        private void OnDestroy()
+        {
+            MiniGameStartEvent.Event -= InitMiniGame;
+        }
+
         private void SpawnPlayers()
         {
             // Init
