@@ -88,7 +88,7 @@ public static class Game
     {
         g.AddComponent<PlayerInput>();
         g.AddComponent<PlayerHub>();
-        Add<PlayerMovement>(g, "rotationSpeed", 720f);
+        g.AddComponent<PlayerMovement>();
         g.AddComponent<PlayerAnimation>();
         var prompt = Obj("Prompt", g.transform, 0, 2, 0, typeof(Canvas));
         var ui = Add<ButtonMashUI>(prompt,

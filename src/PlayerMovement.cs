@@ -8,7 +8,7 @@ public class PlayerMovement : MonoBehaviour
     [SerializeField]
     private float moveSpeed = 4f;
     [SerializeField]
-    private float rotationSpeed = 4f;
+    private float rotationSpeed = 720f;
 
     private Quaternion lookRot;
 
@@ -74,8 +74,7 @@ public class PlayerMovement : MonoBehaviour
     /// <summary> Nouvelle rotation du rigidbody </summary>
     private void Rotate()
     {
-        // RotateTowards takes degrees, so rotationSpeed is degrees per second; 4 turns only 4
-        // degrees each second.
+        // RotateTowards takes degrees, so rotationSpeed is degrees per second.
         float smoothTimeRot = Time.deltaTime * rotationSpeed;
         var newRotation = Quaternion.RotateTowards(transform.rotation, lookRot, smoothTimeRot);
 
