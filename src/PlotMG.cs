@@ -47,7 +47,8 @@ public class PlotMG : MonoBehaviour
         // Unsubscribed straight away so that later mini-game results are not applied to this plot.
         MGEndEvent.Event -= FinishMG;
         // Runs every player's leave action, which also removes each player's hyper-button handler.
-        ClearEvent();
+        // Null when every player has already left by the hyper button.
+        ClearEvent?.Invoke();
         _plot.FinishReady();
         ClearPlayers();
     }
