@@ -99,6 +99,9 @@ public class PlotMG : MonoBehaviour
         if (players.Count >= PlayerManager.Players.Count)
         {
             MGData data = GetMiniGame();
+            // A vegetable type with no mini-game set up starts nothing.
+            if (data == null)
+                return;
             HyperPayload payload = new HyperPayload() { Vegetable = _plot.plotData.vegetableType, MinigameName = data.sceneName };
             MGEndEvent.Event += FinishMG;
             MGStartEvent.Trigger(payload);
