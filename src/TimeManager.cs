@@ -39,9 +39,9 @@ public class TimeManager : MonoBehaviour
                     IntroText.transform.eulerAngles = Vector3.zero;
                     IntroText.text = "3";
                 }))
-                .Append(IntroText.transform.DOScale(1f, 0.75f)).SetEase(Ease.OutBack)
-                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 380f), 0.75f, RotateMode.FastBeyond360))
-                .SetEase(Ease.OutSine).AppendInterval(.25f)
+                .Append(IntroText.transform.DOScale(1f, 0.75f).SetEase(Ease.OutBack))
+                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 380f), 0.75f, RotateMode.FastBeyond360)
+                .SetEase(Ease.OutSine)).AppendInterval(.25f)
                 .AppendCallback((() =>
                 {
                     IntroText.transform.DOKill();
@@ -49,9 +49,9 @@ public class TimeManager : MonoBehaviour
                     IntroText.transform.eulerAngles = Vector3.zero;
                     IntroText.text = "2";
                 }))
-                .Append(IntroText.transform.DOScale(1f, 0.75f)).SetEase(Ease.OutBack)
-                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 380f), 0.75f, RotateMode.FastBeyond360))
-                .SetEase(Ease.OutSine).AppendInterval(.25f)
+                .Append(IntroText.transform.DOScale(1f, 0.75f).SetEase(Ease.OutBack))
+                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 380f), 0.75f, RotateMode.FastBeyond360)
+                .SetEase(Ease.OutSine)).AppendInterval(.25f)
                 .AppendCallback((() =>
                 {
                     IntroText.transform.DOKill();
@@ -59,9 +59,9 @@ public class TimeManager : MonoBehaviour
                     IntroText.transform.eulerAngles = Vector3.zero;
                     IntroText.text = "1";
                 }))
-                .Append(IntroText.transform.DOScale(1f, 0.75f)).SetEase(Ease.OutBack)
-                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 380f), 0.75f, RotateMode.FastBeyond360))
-                .SetEase(Ease.OutSine).AppendInterval(.25f)
+                .Append(IntroText.transform.DOScale(1f, 0.75f).SetEase(Ease.OutBack))
+                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 380f), 0.75f, RotateMode.FastBeyond360)
+                .SetEase(Ease.OutSine)).AppendInterval(.25f)
                 .AppendCallback((() =>
                 {
                     // Play starts here, before the final banner animates, so the banner plays
@@ -72,9 +72,9 @@ public class TimeManager : MonoBehaviour
                     IntroText.transform.eulerAngles = Vector3.zero;
                     IntroText.text = "HYPER GARDENING TIME !";
                 }))
-                .Append(IntroText.transform.DOScale(1f, .5f)).SetEase(Ease.OutBack)
-                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 365f), .5f, RotateMode.FastBeyond360))
-                .SetEase(Ease.OutSine)
+                .Append(IntroText.transform.DOScale(1f, .5f).SetEase(Ease.OutBack))
+                .Join(IntroText.transform.DORotate(new Vector3(0, 0, 365f), .5f, RotateMode.FastBeyond360)
+                .SetEase(Ease.OutSine))
                 .Join(IntroText.transform.DOShakePosition(1, 1f, 10))
                 .AppendInterval(.75f)
                 .Append(IntroText.DOFade(0f, 0.5f));
