@@ -320,7 +320,7 @@ public class JobTests : Play
         var carrots = Game.Vegetables.vegetables[VegetableType.Carrot];
         Assert.Same(carrots[2], Game.Vegetables.GetPrefab(VegetableType.Carrot, 5));
         Assert.Same(carrots[0], Game.Vegetables.GetPrefab(VegetableType.Carrot, -1));
-        Assert.Equal("3,0", NumberToStringUtils.GetStringWithDecimalFromValue(3f));
+        Assert.Equal(3.0.ToString("F1"), NumberToStringUtils.GetStringWithDecimalFromValue(3f));
         Assert.Equal(2.5.ToString(), NumberToStringUtils.GetStringWithDecimalFromValue(2.46f));
     }
 }

@@ -13,8 +13,8 @@ namespace Utils
             string outputString;
             if (roundedNumber - (Int32)roundedNumber == 0) // Si c'est un nombre rond, on ajoute la décimale
             {
-                // The comma suffix is fixed, e.g. 3 gives "3,0" whatever the culture.
-                outputString = roundedNumber + ",0";
+                // The current culture's separator, as for other numbers, e.g. 3 gives "3,0" or "3.0".
+                outputString = roundedNumber.ToString("0.0");
             }
             else
             {
