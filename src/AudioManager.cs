@@ -40,7 +40,9 @@ public class AudioManager : MonoBehaviour
         if(audioManagers.Length > 1 || (audioManagers.Length == 1 && audioManagers[0] != this))
         {
             Destroy(gameObject);
-
+            // The copy is only destroyed at the end of the frame, so it must not hear this
+            // frame's music calls.
+            return;
         }
 
         AudioBridge.PlayCurrentMusicEvent += PlayCurrentMusic;
