@@ -54,7 +54,7 @@ namespace Minigames
         // completion
         internal float CompletionPercentage = 0;
         /// <summary>
-        /// Stage thresholds; CheckCompletionStage compares against the literal values 50 and 100.
+        /// Stage thresholds of CheckCompletionStage.
         /// </summary>
         internal const int COMPLETION_HYPER = 100;
         internal const int COMPLETION_SUPER = 50;
@@ -169,7 +169,7 @@ namespace Minigames
             switch (_completionStage)
             {
                 case CompletionStage.Basic:
-                    if (CompletionPercentage >= 50)
+                    if (CompletionPercentage >= COMPLETION_SUPER)
                     {
                         _completionStage = CompletionStage.Super;
                         // vegetables must hold at least three objects, one per stage in order
@@ -180,11 +180,11 @@ namespace Minigames
                     }
                     break;
                 case CompletionStage.Super:
-                    if (CompletionPercentage >= 100)
+                    if (CompletionPercentage >= COMPLETION_HYPER)
                     {
                         _completionStage = CompletionStage.Hyper;
                         // Clamped so progress never exceeds 100 for display or sound.
-                        CompletionPercentage = 100;
+                        CompletionPercentage = COMPLETION_HYPER;
                         vegetables[1].SetActive(false);
                         vegetables[2].SetActive(true);
 
