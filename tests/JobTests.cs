@@ -7,7 +7,7 @@ using Utils;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary> One test a job of JOBS.md, played from the start. </summary>
+/// <summary> One test for each thing the game does, played from the start. </summary>
 public class JobTests : Play
 {
     [Fact]

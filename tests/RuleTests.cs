@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary> The rules, branches and error paths that the jobs rest on. </summary>
+/// <summary> The rules, branches and error paths that the game rests on. </summary>
 public class RuleTests : Play
 {
     [Fact]
